@@ -318,7 +318,7 @@ public class GUIStartScreen : CheckedMonoBehaviour {
         ShowNumPlayersPanelAtLaunch();
     }
 
-    void OpenResolutionPanel() {
+    public void OpenResolutionPanel() {
         panelResolution.SetActive(true);
         panelResolution.GetComponent<Image>().color = GUITheme.CurrentTheme.cameraBackgroundColor;
 
