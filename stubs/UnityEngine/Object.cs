@@ -115,14 +115,15 @@ namespace UnityEngine
             return found.Length > 0 ? found[0] : null;
         }
 
+        /// <summary>The object's own and its children's; inactive children only when included.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
         {
-            var found = new List<T>();
-            foreach (GameObject gameObject in transform.Hierarchy())
+            var found = new List<T>(components.FindAll(c => c is T).ConvertAll(c => (T)c));
+            foreach (Transform child in transform.children)
             {
-                if (includeInactive || gameObject.activeInHierarchy)
+                if (includeInactive || child.gameObject.activeSelf)
                 {
-                    found.AddRange(gameObject.components.FindAll(c => c is T).ConvertAll(c => (T)c));
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
                 }
             }
             return found.ToArray();
