@@ -136,12 +136,6 @@ namespace UnityEngine
         }
 
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            File.Delete(path);
-        }
     }
 
     public static class Resources
