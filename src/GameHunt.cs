@@ -23,7 +23,16 @@ public class GameHunt : GameSameScreenMultiplayerTeamed
 			Destroy(bird.gameObject);
 		}
 		birds.Clear();
+	}
 
+	private Vector3 GetViewHalfSize()
+	{
+		float halfHeight = GetComponent<Camera>().orthographicSize;
+		return new Vector3(halfHeight * Screen.width / Screen.height, halfHeight, 0f);
+	}
+
+	protected override void OnRoundStarted()
+	{
 		// Birds stand on a grid of three columns that fills the view.
 		int numRows = (numParticipatingPlayers + 2) / 3;
 		Vector3 viewSize = GetViewHalfSize() * 2f;
@@ -41,16 +50,6 @@ public class GameHunt : GameSameScreenMultiplayerTeamed
 				birds.Add(bird);
 			}
 		}
-	}
-
-	private Vector3 GetViewHalfSize()
-	{
-		float halfHeight = GetComponent<Camera>().orthographicSize;
-		return new Vector3(halfHeight * Screen.width / Screen.height, halfHeight, 0f);
-	}
-
-	protected override void OnRoundStarted()
-	{
 		foreach (Hunt.Bird bird in birds)
 		{
 			bird.curVelocity = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f).normalized * birdSpeed;

@@ -125,19 +125,21 @@ public class GameTests
     public void TeamedSlotsCycleTypeAndTeamAndSetWhoTakesPart()
     {
         string output = Host.Play(Start("GameHunt", 2) + "show\nclick CycleTypeOfPlayer 4\nclick CycleTeamOfPlayer 0\n"
-                + Host.Repeat("click CycleTypeOfPlayer 2", 3) + "click PrepareToStartNewRound\nshow\n");
-        Assert.Contains("LabelPlayerType4 \"Off\"", output);
-        Assert.DoesNotContain("LabelPlayerTeam4", output.Substring(0, output.LastIndexOf("scene ")));
-        Assert.Equal(4, Regex.Matches(output.Substring(0, output.LastIndexOf("scene ")), "Bird\\(Clone\\)").Count);
-        string last = Host.LastShow(output);
-        Assert.Contains("LabelPlayerType4 \"Human\"", last);
-        Assert.Contains("LabelPlayerTeam4 \"Team 1\"", last);
-        Assert.Contains("LabelPlayerTeam0 \"Team 2\"", last);
-        Assert.Contains("ImagePlayerTeam0 [TeamSymbol1]", last);
+                + Host.Repeat("click CycleTypeOfPlayer 2", 3) + "show\nclick StartNewRound\nshow\n");
+        string[] shows = output.Substring(output.IndexOf("scene GameHunt")).Split("scene GameHunt");
+        Assert.Contains("LabelPlayerType4 \"Off\"", shows[1]);
+        Assert.DoesNotContain("LabelPlayerTeam4", shows[1]);
+        Assert.Contains("LabelPlayerType4 \"Human\"", shows[2]);
+        Assert.Contains("LabelPlayerTeam4 \"Team 1\"", shows[2]);
+        Assert.Contains("LabelPlayerTeam0 \"Team 2\"", shows[2]);
+        Assert.Contains("ImagePlayerTeam0 [TeamSymbol1]", shows[2]);
         // AI hard wraps round to off, which hides the slot's team button.
-        Assert.Contains("LabelPlayerType2 \"Off\"", last);
-        Assert.DoesNotContain("LabelPlayerTeam2", last);
-        Assert.Equal(4, Regex.Matches(last, "Bird\\(Clone\\)").Count);
+        Assert.Contains("LabelPlayerType2 \"Off\"", shows[2]);
+        Assert.DoesNotContain("LabelPlayerTeam2", shows[2]);
+        // The round's birds are the slots as the dialog leaves them.
+        Assert.Equal(4, Regex.Matches(shows[3], "Bird\\(Clone\\)").Count);
+        Assert.Contains("Bird(Clone) [Bird] #A64CD9FF", shows[3]);
+        Assert.DoesNotContain("Bird(Clone) [Bird] #33BF4C", shows[3]);
     }
 
     [Fact]
