@@ -17,6 +17,11 @@ public static class Program
         {
             ConfigLoader.CONFIG_URL = args[configUrlArg + 1];
         }
+        int platformArg = Array.IndexOf(args, "--platform");
+        if (platformArg >= 0)
+        {
+            Application.platform = Enum.Parse<RuntimePlatform>(args[platformArg + 1]);
+        }
         Scenes.Register();
         AsyncOperation load = SceneManager.LoadSceneAsync("StartScreen");
         while (!load.isDone)

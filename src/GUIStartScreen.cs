@@ -253,9 +253,7 @@ public class GUIStartScreen : CheckedMonoBehaviour {
     }
 
     void OnBackPressed() {
-       // The resolution and translators panels are not checked, so back with only those open
-       // closes settings or quits.
-       if (panelLanguages.activeSelf || panelPlayersColors.activeSelf || panelLanguages.activeSelf || panelNumPlayers.activeSelf || panelRoundDuration.activeSelf) {
+       if (panelLanguages.activeSelf || panelPlayersColors.activeSelf || panelTranslators.activeSelf || panelResolution.activeSelf || panelNumPlayers.activeSelf || panelRoundDuration.activeSelf) {
             CloseAllSettingsPanels();
         } else if (panelSettings.activeSelf) {
             CloseSettings();
@@ -340,7 +338,7 @@ public class GUIStartScreen : CheckedMonoBehaviour {
         //For some reason string with resolution can look like "360x592+"
         int idxX = resolution.IndexOf('x');
         width = int.Parse(resolution.Substring(0, idxX));
-        height = int.Parse(resolution.Substring(idxX + 1));
+        height = int.Parse(resolution.Substring(idxX + 1).TrimEnd('+'));
     }
 
     void HideTooBigResolutions() {
@@ -396,7 +394,7 @@ public class GUIStartScreen : CheckedMonoBehaviour {
     };
 
     public static string GetSceneNameOfARandomMinigame() {
-        var scenes = MINIGAME_SCENES_IN_RANDOM_SELECTION;
+        var scenes = Application.platform == RuntimePlatform.IPhonePlayer ? MINIGAME_SCENES_IN_RANDOM_SELECTION_IOS : MINIGAME_SCENES_IN_RANDOM_SELECTION;
         string curScene = SceneManager.GetActiveScene().name;
 
         string nextScene = curScene;

@@ -82,12 +82,13 @@ public class StartScreenTests
     [Fact]
     public void ResolutionPanelHidesSizesBiggerThanTheDeviceAndSetsOne()
     {
-        string output = Host.Play("click SetNumPlayers 2\nclick OnSettingsPressed\nclick OpenResolutionPanel\nshow\nclick SetResolution 320x480\nshow\n");
+        string output = Host.Play("click SetNumPlayers 2\nclick OnSettingsPressed\nclick OpenResolutionPanel\nshow\nclick SetResolution 320x480\nshow\nclick SetResolution 360x592+\n");
         Assert.Contains("ButtonResolution480x800Icon", FirstShow(output));
         Assert.DoesNotContain("ButtonResolution720x1280Icon", FirstShow(output));
         Assert.DoesNotContain("ButtonResolution1080x1920Icon", FirstShow(output));
         Assert.Contains("Screen.SetResolution 320x480", output);
         Assert.DoesNotContain("PanelResolution", Host.LastShow(output));
+        Assert.Contains("Screen.SetResolution 360x592", output);
     }
 
     [Fact]
@@ -116,6 +117,13 @@ public class StartScreenTests
         Assert.Contains("couldn't be loaded", output);
         Assert.DoesNotContain("Scene 'GameSteps'", output);
         Assert.DoesNotContain("scene GameSteps", Host.LastShow(output));
+
+        string iPhone = Host.Play("click SetNumPlayers 2\n" + Host.Repeat("click LoadRandomMinigame", 40), false, "--platform", "IPhonePlayer");
+        Assert.Contains("couldn't be loaded", iPhone);
+        foreach (string scene in new[] { "GameAppReviewer", "GameBombs", "GameCrossing", "GameFlappers", "GameFloaters", "GamePairs", "GameRunners", "GameSwitchers", "GameTapTiles", "GameTunnel" })
+        {
+            Assert.DoesNotContain("Scene '" + scene + "'", iPhone);
+        }
     }
 
     [Fact]

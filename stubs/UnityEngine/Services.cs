@@ -62,12 +62,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The host stands in for a phone, so the platform is Android.</summary>
+    /// <summary>The host stands in for a phone: Android, unless it is started with --platform.</summary>
     public static class Application
     {
         public static bool isQuitting { get; private set; }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static RuntimePlatform platform { get; set; }
 
         public static void Quit()
         {
