@@ -10,7 +10,7 @@ public class Assets : SingletonPrefab {
         public AudioClip[] variants;
     }
 
-    public Sprite[] sprPlayerTypes = new Sprite[5];
+    public Sprite[] sprPlayerTypes = new Sprite[(int)GameSameScreenMultiplayerTeamed.PlayerType.NUM_OF];
     public PlayerSuccessSound[] audioPlayerSuccess;
     public AudioClip audioPlayerFail;
     public AudioClip audioNewRound, audioRoundStart, audioRoundEnd;

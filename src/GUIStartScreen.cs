@@ -233,7 +233,7 @@ public class GUIStartScreen : CheckedMonoBehaviour {
             lineRoundDuration.SetActive(false);
         } else {
             btnRoundDuration.SetActive(true);
-            int roundDuration = PlayerPrefs.GetInt("round_duration", 5);
+            int roundDuration = PlayerPrefs.GetInt("round_duration", (int)GameSameScreenMultiplayerScored.RoundDuration.UNLIMITED);
             // The stored value is used directly as an index, e.g. the default 5 needs
             // sprRoundDuration to have at least 6 entries.
             btnImgRoundDuration.sprite = Assets.Instance.sprRoundDuration[roundDuration];

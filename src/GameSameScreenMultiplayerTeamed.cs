@@ -165,7 +165,7 @@ public abstract class GameSameScreenMultiplayerTeamed : GameWithRounds
 	public void CycleTypeOfPlayer(int player)
 	{
 		// Cycles DISABLED, HUMAN, AI_EASY, AI_MEDIUM, AI_HARD and back; NUM_OF is never reached.
-		typeOfPlayer[player] = (PlayerType)(((int)typeOfPlayer[player] + 1) % 5);
+		typeOfPlayer[player] = (PlayerType)(((int)typeOfPlayer[player] + 1) % (int)PlayerType.NUM_OF);
 		UpdateDisplayedTypeOfPlayer(player);
 		CalculateNumParticipatingPlayers();
 	}
@@ -184,7 +184,7 @@ public abstract class GameSameScreenMultiplayerTeamed : GameWithRounds
 	{
 		teamOfPlayer[player]++;
 		// Wraps after team 6 back to team 1 (index 0).
-		teamOfPlayer[player] %= 6;
+		teamOfPlayer[player] %= MAX_TEAMS;
 		UpdateDisplayedTeamOfPlayer(player);
 	}
 
