@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,7 +11,7 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 {
 	protected const int MAX_PLAYERS = 6;
 
-	public enum RoundDuration : int
+	public enum RoundDuration
 	{
 		VERY_SHORT = 0,
 		SHORT = 1,
@@ -117,7 +118,7 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 		{
 			// Only multiplayer reads a round duration; single-player keeps UNLIMITED.
 			roundDuration = (RoundDuration)PlayerPrefs.GetInt("round_duration", (int)RoundDuration.UNLIMITED);
-			limitImage.sprite = ((roundDuration == RoundDuration.UNLIMITED) ? Assets.Instance.sprScoreForVictory : Assets.Instance.sprRoundDuration[(int)roundDuration]);
+			limitImage.sprite = roundDuration == RoundDuration.UNLIMITED ? Assets.Instance.sprScoreForVictory : Assets.Instance.sprRoundDuration[(int)roundDuration];
 			if (roundDuration == RoundDuration.UNLIMITED)
 			{
 				limitMessage.text = "" + scoreForVictoryWithoutTimer;
@@ -141,7 +142,7 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 		{
 			// Extra displays are clones of player 1's, shifted 38 units right per index.
 			Text scoreDisplay = Object.Instantiate(scoreDisplayPlayer1.gameObject, GameObject.Find("CanvasScored").transform).GetComponent<Text>();
-			scoreDisplay.rectTransform.localPosition = new Vector2(scoreDisplay.rectTransform.localPosition.x + 38f * (float)i, scoreDisplay.rectTransform.localPosition.y);
+			scoreDisplay.rectTransform.localPosition = new Vector2(scoreDisplay.rectTransform.localPosition.x + 38f * i, scoreDisplay.rectTransform.localPosition.y);
 			scoreDisplays[i] = scoreDisplay;
 		}
 	}
@@ -252,7 +253,7 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 
 	private string BuildMultiplayerRoundEndMessage()
 	{
-		System.Collections.Generic.List<int> playersWithMaxScore = GetPlayersWithMaxScore();
+		List<int> playersWithMaxScore = GetPlayersWithMaxScore();
 		if (playersWithMaxScore.Count == 1)
 		{
 			return BuildMultiplayerVictoryMessage1Winner(playersWithMaxScore[0]);
@@ -270,7 +271,7 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 		return I2.Loc.ScriptLocalization.Get("VICTORY_1_PLAYER").Replace("$PLAYER_NUMBER", PlayersColors.GetPlayerNumberPlus1AsColoredString(bestPlayer));
 	}
 
-	private string BuildMultiplayerVictoryMessageSeveralWinners(System.Collections.Generic.List<int> bestPlayers)
+	private string BuildMultiplayerVictoryMessageSeveralWinners(List<int> bestPlayers)
 	{
 		string value = string.Empty;
 		for (int i = 0; i < bestPlayers.Count; i++)
@@ -284,9 +285,9 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 		return I2.Loc.ScriptLocalization.Get("VICTORY_MANY_PLAYERS").Replace("$PLAYERS_NUMBERS", value);
 	}
 
-	private System.Collections.Generic.List<int> GetPlayersWithMaxScore()
+	private List<int> GetPlayersWithMaxScore()
 	{
-		System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+		List<int> list = new List<int>();
 		// Starts with player 0 as the leader; a higher score resets the list, an equal one joins
 		// it.
 		list.Add(0);

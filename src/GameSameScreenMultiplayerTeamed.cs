@@ -12,7 +12,7 @@ public abstract class GameSameScreenMultiplayerTeamed : GameWithRounds
 
 	protected const int MAX_TEAMS = 6;
 
-	public enum PlayerType : int
+	public enum PlayerType
 	{
 		DISABLED = 0,
 		HUMAN = 1,

@@ -221,7 +221,7 @@ public class GameSteps : GameSameScreenMultiplayerScored
 		int index = Array.IndexOf(steppers, stepper);
 		// A stepper that is already removed is ignored, but the all-dead check still runs.
 		if (-1 != index) {
-			AudioUtils.PlaySound(GetComponent<AudioSource>(), (AudioClip)audioStepperDeath);
+			AudioUtils.PlaySound(GetComponent<AudioSource>(), audioStepperDeath);
 			Destroy(stepper.gameObject);
 			steppers[index] = null;
 			moveButtons[index].gameObject.SetActive(false);

@@ -10,7 +10,7 @@ public abstract class GameWithRounds : Game
 	/// Round lifecycle: STARTING shows the start dialog, RUNNING accepts input, ENDED shows the
 	/// result.
 	/// </summary>
-	public enum GameState : int
+	public enum GameState
 	{
 		STARTING = 0,
 		RUNNING = 1,
