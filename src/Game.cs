@@ -108,13 +108,12 @@ public abstract class Game : CheckedMonoBehaviour
 
 	private void LogGameEnd()
 	{
-		string eventName = "gameEnd";
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("scene", SceneManager.GetActiveScene().name);
-		dictionary.Add("lang", I2.Loc.LocalizationManager.CurrentLanguageCode);
+		Dictionary<string, object> eventData = new Dictionary<string, object>();
+		eventData.Add("scene", SceneManager.GetActiveScene().name);
+		eventData.Add("lang", I2.Loc.LocalizationManager.CurrentLanguageCode);
 		// Falls back to 2 players when the preference was never saved.
-		dictionary.Add("players", PlayerPrefs.GetInt("num_players", 2));
-		dictionary.Add("duration", Time.timeSinceLevelLoad);
-		Analytics.CustomEvent(eventName, dictionary);
+		eventData.Add("players", PlayerPrefs.GetInt("num_players", 2));
+		eventData.Add("duration", Time.timeSinceLevelLoad);
+		Analytics.CustomEvent("gameEnd", eventData);
 	}
 }

@@ -273,16 +273,16 @@ public abstract class GameSameScreenMultiplayerScored : GameWithRounds
 
 	private string BuildMultiplayerVictoryMessageSeveralWinners(List<int> bestPlayers)
 	{
-		string value = string.Empty;
+		string playersNumbers = string.Empty;
 		for (int i = 0; i < bestPlayers.Count; i++)
 		{
-			value += PlayersColors.GetPlayerNumberPlus1AsColoredString(bestPlayers[i]);
+			playersNumbers += PlayersColors.GetPlayerNumberPlus1AsColoredString(bestPlayers[i]);
 			if (i < bestPlayers.Count - 1)
 			{
-				value += ", ";
+				playersNumbers += ", ";
 			}
 		}
-		return I2.Loc.ScriptLocalization.Get("VICTORY_MANY_PLAYERS").Replace("$PLAYERS_NUMBERS", value);
+		return I2.Loc.ScriptLocalization.Get("VICTORY_MANY_PLAYERS").Replace("$PLAYERS_NUMBERS", playersNumbers);
 	}
 
 	private List<int> GetPlayersWithMaxScore()

@@ -132,16 +132,16 @@ public abstract class GameSameScreenMultiplayerTeamed : GameWithRounds
 
 	private string BuildMultiplayerVictoryMessageSeveralWinners(List<int> bestPlayers)
 	{
-		string text = string.Empty;
+		string playersNumbers = string.Empty;
 		for (int i = 0; i < bestPlayers.Count; i++)
 		{
-			text += PlayersColors.GetPlayerNumberPlus1AsColoredString(bestPlayers[i]);
+			playersNumbers += PlayersColors.GetPlayerNumberPlus1AsColoredString(bestPlayers[i]);
 			if (i < bestPlayers.Count - 1)
 			{
-				text += ", ";
+				playersNumbers += ", ";
 			}
 		}
-		return I2.Loc.ScriptLocalization.Get("VICTORY_MANY_PLAYERS").Replace("$PLAYERS_NUMBERS", text);
+		return I2.Loc.ScriptLocalization.Get("VICTORY_MANY_PLAYERS").Replace("$PLAYERS_NUMBERS", playersNumbers);
 	}
 
 	private void CalculateNumParticipatingPlayers()
