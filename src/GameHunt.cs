@@ -45,7 +45,6 @@ public class GameHunt : GameSameScreenMultiplayerTeamed
 				Vector3 position = new Vector3(viewCorner.x + viewSize.x * (idx % 3 + 0.5f) / 3f, viewCorner.y + viewSize.y * (idx / 3 + 0.5f) / numRows, 0f);
 				Hunt.Bird bird = Instantiate(prefabBird.gameObject, position, Quaternion.identity).GetComponent<Hunt.Bird>();
 				bird.owner = player;
-				bird.curVelocity = Vector3.zero;
 				bird.GetComponent<SpriteRenderer>().color = PlayersColors.GetColorOfPlayer(player);
 				birds.Add(bird);
 			}
